@@ -1,12 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Interface for all classes which can receive game events
-public interface IGameEventReceiver
-{
-    void OnGameEvent(GAME_EVENT gameEvent, object args);
-}
-
 /// <summary>
 /// Simple publish/subscribe hub keyed by GAME_EVENT; receivers run synchronously in subscription
 /// order.

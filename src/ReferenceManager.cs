@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public static class ReferenceManager
 {
-    public static void GetBehaviours<T>(out T b1) where T : UnityEngine.Object
+    public static void GetBehaviours<T>(ref T b1) where T : UnityEngine.Object
     {
         GetBehaviour(out b1);
     }
 
-    public static void GetBehaviours<T, U>(out T b1, out U b2)
+    public static void GetBehaviours<T, U>(ref T b1, ref U b2)
         where T: UnityEngine.Object
         where U: UnityEngine.Object
     {
@@ -19,7 +19,7 @@ public static class ReferenceManager
         GetBehaviour(out b2);
     }
 
-    public static void GetBehaviours<T, U, V>(out T b1, out U b2, out V b3)
+    public static void GetBehaviours<T, U, V>(ref T b1, ref U b2, ref V b3)
         where T : UnityEngine.Object
         where U : UnityEngine.Object
         where V : UnityEngine.Object

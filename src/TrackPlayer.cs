@@ -41,7 +41,7 @@ public class TrackPlayer : BaseBehaviour, IGameEventReceiver
 
     void Awake()
     {
-        ReferenceManager.GetBehaviours(out gameEvents);
+        ReferenceManager.GetBehaviours(ref gameEvents);
 
         if (trackSlotList == null)
         {
@@ -159,9 +159,8 @@ public class TrackPlayer : BaseBehaviour, IGameEventReceiver
         // -1 means no track has been highlighted yet.
         int nextIndex = -1;
         float currentTime = (float)AudioSettings.dspTime;
-        while (nextIndex < highlightTimes.Count - 1)
+        foreach (float nextTime in highlightTimes)
         {
-            float nextTime = highlightTimes[nextIndex + 1];
             while (currentTime < nextTime)
             {
                 currentTime += Time.deltaTime;
