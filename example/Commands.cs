@@ -128,13 +128,14 @@ public static class Commands
     // A text stand-in for the renderer: each active object that shows something.
     public static string Screen()
     {
-        var screen = new StringBuilder("== " + Engine.SceneName + "\n");
+        var screen = new StringBuilder("== " + Engine.SceneName);
         foreach (GameObject o in Engine.Objects.Where(o => o.activeInHierarchy))
         {
             string shows = string.Join(", ", o.GetComponents<Component>().Select(c => c.Shows()).Where(s => s != null).Distinct());
             if (shows == "") continue;
             Transform parent = o.transform.parent;
-            screen.AppendLine("  " + (parent == null ? "" : parent.gameObject.name + "/") + o.name + ": " + shows);
+            Vector2 at = o.transform.position;
+            screen.Append("\n  " + (parent == null ? "" : parent.gameObject.name + "/") + o.name + " at " + at.x + "," + at.y + ": " + shows);
         }
         return screen.ToString();
     }

@@ -120,11 +120,12 @@ public class GameTests
         SlottableObject funk = SlotOf("Funk").ConnectedSlottable;
         SlottableObject jazz = SlotOf("Jazz").ConnectedSlottable;
 
-        Run("drag Disco Funk");
+        // Funk's sleeve is empty once its record lies in Slot1, and still refuses Disco.
+        Run("drag Funk Slot1", "drag Disco Funk");
         Assert.Null(disco.ConnectedSlot);
-        Assert.Same(funk, SlotOf("Funk").ConnectedSlottable);
+        Assert.Null(SlotOf("Funk").ConnectedSlottable);
 
-        Run("drag Funk Slot1", "drag Jazz Slot1");
+        Run("drag Jazz Slot1");
         Assert.Same(funk, SlotOf("Slot1").ConnectedSlottable);
         Assert.Null(jazz.ConnectedSlot);
 
