@@ -28,6 +28,11 @@ public class GameTests
         return Named(name).GetComponent<Slot>();
     }
 
+    static bool Lit(string slot)
+    {
+        return Named(slot).GetComponent<Animator>().GetBool(TrackPlayer.HIGHLIGHT_ANIM_KEY);
+    }
+
     static string Label(string name)
     {
         return Named(name).GetComponent<Text>().text;
@@ -209,11 +214,11 @@ public class GameTests
     {
         StartRound();
         Run("drag Disco Slot2", "drag Funk Slot3", "click Play", "wait 0.25");
-        Assert.True(Named("Slot2").GetComponent<Animator>().GetBool(TrackPlayer.HIGHLIGHT_ANIM_KEY));
-        Assert.False(Named("Slot3").GetComponent<Animator>().GetBool(TrackPlayer.HIGHLIGHT_ANIM_KEY));
+        Assert.True(Lit("Slot2"));
+        Assert.False(Lit("Slot3"));
         Run("wait 3");
-        Assert.False(Named("Slot2").GetComponent<Animator>().GetBool(TrackPlayer.HIGHLIGHT_ANIM_KEY));
-        Assert.True(Named("Slot3").GetComponent<Animator>().GetBool(TrackPlayer.HIGHLIGHT_ANIM_KEY));
+        Assert.False(Lit("Slot2"));
+        Assert.True(Lit("Slot3"));
     }
 
     [Fact]
