@@ -123,11 +123,11 @@ public class Track : BaseBehaviour, IGameEventReceiver, IPointerEnterHandler, IP
         gameEvents.Subscribe(GAME_EVENT.GamePaused, this);
     }
 
-    // Called every frame while the game is not paused
+    // Called every frame, also while the game is paused
     void Update()
     {
         // Detect end of track
-        if (scheduledToPlay == !thisAudio.isPlaying)
+        if (!paused && scheduledToPlay == !thisAudio.isPlaying)
         {
             scheduledToPlay = false;
         }
