@@ -94,13 +94,12 @@ public class TrackSleeve : BaseBehaviour, IGameEventReceiver {
     void snapTrackToSleeve()
     {
         // Connect track to sleeve
-        SlottableObject connectedTrackSlot = connectedTrack.GetComponent<SlottableObject>();
+        SlottableObject trackSlottable = connectedTrack.GetComponent<SlottableObject>();
         // Overide all connections
-        connectedTrackSlot.Disconnect();
+        trackSlottable.Disconnect();
         // Sets world position directly, bypassing the screen clamp in SlottableObject.
         connectedTrack.transform.position = transform.position;
         
-        SlottableObject trackSlottable = connectedTrack.GetComponent<SlottableObject>();
         if (trackSlottable == null) return;
         // Assign slot as connected track
         trackSlottable.ConnectedSlot = thisSlot;
